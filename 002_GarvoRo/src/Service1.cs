@@ -214,6 +214,7 @@ namespace GarvoRo
             while (!token.IsCancellationRequested)
             {
                 using (UdpClient udpClient = new UdpClient(port))
+                using (token.Register(() => udpClient.Close()))
                 {
                     try
                     {

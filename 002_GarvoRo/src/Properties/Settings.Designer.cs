@@ -144,5 +144,17 @@ namespace GarvoRo.Properties {
                 this["meta_base_url"] = value;
             }
         }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("https://api.ipify.org/")]
+        public string public_ip_url {
+            get {
+                return ((string)(this["public_ip_url"]));
+            }
+            set {
+                this["public_ip_url"] = value;
+            }
+        }
     }
 }
