@@ -2,7 +2,6 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Net.Http;
-using System.Net.Http.Headers;
 using System.Net.Sockets;
 using System.Reflection;
 using System.Text;
@@ -37,7 +36,10 @@ namespace Tests
             H.Until(() => Since(0).Contains("listening"));
         }
 
-        public int Mark => Since(0).Length;
+        public int Mark
+        {
+            get { lock (output) return output.Length; }
+        }
 
         public string Since(int mark)
         {
@@ -173,12 +175,8 @@ namespace Tests
         /// <summary>Calls the stand-in directly, as the platform's own tools would.</summary>
         protected static void Post(string path, JObject body = null)
         {
-            using (var client = new HttpClient())
-            {
-                client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Basic", Convert.ToBase64String(Encoding.ASCII.GetBytes("mcs:secret")));
-                var content = new StringContent(body?.ToString() ?? "", Encoding.UTF8, "application/json");
-                client.PostAsync($"http://127.0.0.1:{StandIn.Port}/api/{path}", content).Result.EnsureSuccessStatusCode();
-            }
+            var content = new StringContent(body?.ToString() ?? "", Encoding.UTF8, "application/json");
+            new BelreBex.ApiClient("mcs", "secret").Client.PostAsync($"http://127.0.0.1:{StandIn.Port}/api/{path}", content).Result.EnsureSuccessStatusCode();
         }
     }
 }
