@@ -82,12 +82,15 @@ namespace Tests
             Track("Blue Song", Artwork(Color.Blue));
             using (var form = Open())
             {
+                int offThread = 0;
+                form.Controls["albumart"].Invalidated += (s, e) => offThread += form.InvokeRequired ? 1 : 0;
                 Shows(form, "Blue Song");
                 Assert.Equal("42", Text(form, "listeners"));
                 Assert.Equal("Blue Song Artist", Text(form, "line2text"));
                 Assert.Equal("Blue Song Album", Text(form, "line3text"));
                 Assert.Equal(Resources.ONAIR.GetPixel(1, 1), Pixel(form, "statusimage"));
                 Assert.True(Until(() => Pixel(form, "albumart").ToArgb() == Color.Blue.ToArgb()));
+                Assert.Equal(0, offThread);
             }
         }
 

@@ -191,10 +191,11 @@ namespace BelreBex
                 {
                     // A null or unreachable URL throws here, and the previous album art stays.
                     byte[] bytes = await client.GetByteArrayAsync(url);
-                    using (MemoryStream ms = new MemoryStream(bytes))
-                    {
-                        albumart.Image = Image.FromStream(ms);
-                    }
+                    // GDI+ reads the stream for as long as the image lives, so it stays open.
+                    MemoryStream ms = new MemoryStream(bytes);
+                    Image image = Image.FromStream(ms);
+                    // This runs on a thread-pool thread, so the picture box is changed on the UI thread.
+                    albumart.Invoke(new Action(() => albumart.Image = image));
                 }
                 catch (Exception ex)
                 {
