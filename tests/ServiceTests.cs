@@ -53,9 +53,10 @@ namespace Tests
             ServiceSettings.Default.metadata_format = "ENCO_XML";
             Run(service =>
             {
-                Send(MetadataPort, "<PLAYBACKSTATE>" + string.Format(Play, 1) + string.Format(Play, 2) + "</PLAYBACKSTATE>");
+                Send(MetadataPort, "<PLAYBACKSTATE>" + string.Format(Play, 1) + string.Format(Play, 2) + "<PLAY><CUTID>3</CUTID><TITLE>Song 3</TITLE></PLAY></PLAYBACKSTATE>");
                 Expect(Api, "{\"stream_id\":\"1001\",\"track_type\":\"MUSIC\",\"start\":\"1\",\"title\":\"Song 1\",\"artist\":\"A\",\"duration\":60000,\"album\":\"B\"}");
                 Expect(Api, "\"title\":\"Song 2\"");
+                Expect(Api, "\"track_type\":\"\",\"start\":\"3\",\"title\":\"Song 3\",\"artist\":\"\",\"duration\":0,\"album\":\"\"}");
             });
         }
 
@@ -67,6 +68,8 @@ namespace Tests
             {
                 Send(MetadataPort, "<PlayList><Entry Category=\"song\" Id=\"77\" Title=\"T\" Artist=\"A\" Album=\"B\" Duration=\"00:02:00.00\"/></PlayList>");
                 Expect(Api, "{\"stream_id\":\"1001\",\"track_type\":\"SONG\",\"start\":\"77\",\"title\":\"T\",\"artist\":\"A\",\"duration\":120000,\"album\":\"B\"}");
+                Send(MetadataPort, "<PlayList><Entry Category=\"song\" Id=\"78\" Title=\"T\" Artist=\"A\" Duration=\"00:02:00.00\"/></PlayList>");
+                Expect(Api, "\"start\":\"78\",\"title\":\"T\",\"artist\":\"A\",\"duration\":120000,\"album\":\"\"}");
             });
         }
 

@@ -480,12 +480,12 @@ namespace GarvoRo
 
                             MetadataRecord mdp2 = new MetadataRecord(
                                 Properties.Settings.Default.stream_id.ToString(), // streamID
-                                group.ToUpper(), // tracktype
-                                cutid.ToString(), // start
-                                title.ToString(), //title
-                                artist.ToString(), //artist
-                                Convert.ToInt32(ReturnMilliseconds(length)), // duration converted to milliseconds integer
-                                album.ToString() //album
+                                group?.ToUpper() ?? string.Empty, // tracktype
+                                cutid ?? string.Empty, // start
+                                title ?? string.Empty, //title
+                                artist ?? string.Empty, //artist
+                                length != null ? Convert.ToInt32(ReturnMilliseconds(length)) : 0, // duration converted to milliseconds integer
+                                album ?? string.Empty //album
                             );
 
                             try
@@ -535,12 +535,12 @@ namespace GarvoRo
 
                         MetadataRecord mdp3 = new MetadataRecord(
                             Properties.Settings.Default.stream_id.ToString(), // streamID
-                            category.ToUpper(), // tracktype
-                            id.ToString(), // start
-                            title.ToString(), //title
-                            artist.ToString(), //artist
-                            Convert.ToInt32(ReturnMilliseconds(duration)), // duration converted to milliseconds integer
-                            album.ToString() //album
+                            category?.ToUpper() ?? string.Empty, // tracktype
+                            id ?? string.Empty, // start
+                            title ?? string.Empty, //title
+                            artist ?? string.Empty, //artist
+                            duration != null ? Convert.ToInt32(ReturnMilliseconds(duration)) : 0, // duration converted to milliseconds integer
+                            album ?? string.Empty //album
                         );
 
                         try
