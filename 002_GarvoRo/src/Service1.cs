@@ -30,6 +30,7 @@ namespace GarvoRo
         private readonly VersionHelper _versionHelper;
         private System.Threading.Timer heartbeat_timer;
         static UdpClient udpClient;
+        private static readonly object logLock = new object();
 
         private System.ComponentModel.IContainer components;
 
@@ -280,10 +281,14 @@ namespace GarvoRo
 
             try
             {
-                StreamWriter sw = File.AppendText(@AppDomain.CurrentDomain.BaseDirectory + "\\" + "Logs" + "\\" + DateTime.Now.ToString("MMddyyyy") + ".log");
-                sw.WriteLine(DateTime.Now.ToString("yyyy-MM-dd hh:mm:ss") + " :: " + Log);
-                sw.Close();
-                sw.Dispose();
+                // Both listener threads and the heartbeat timer log, and the file takes one writer at a time.
+                lock (logLock)
+                {
+                    StreamWriter sw = File.AppendText(@AppDomain.CurrentDomain.BaseDirectory + "\\" + "Logs" + "\\" + DateTime.Now.ToString("MMddyyyy") + ".log");
+                    sw.WriteLine(DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + " :: " + Log);
+                    sw.Close();
+                    sw.Dispose();
+                }
             }
             catch (Exception ex)
             {
