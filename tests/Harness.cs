@@ -88,6 +88,7 @@ namespace Tests
             s.duration_format = @"hh\:mm\:ss\.ff";
             s.debugging = false;
             s.kick_listeners_on_enable = true;
+            s.command_allowed_ip = "127.0.0.1";
             WindowSettings.Default.SnapToLowerRight = true;
             WindowSettings.Default.PAU_Password = "secret";
             WindowSettings.Default.StreamID = "2002";

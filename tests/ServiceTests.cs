@@ -94,6 +94,10 @@ namespace Tests
                 Expect(Api, "PUT /api/streams/1001/update/ {\"blackout\":true}\nGET /api/streams/1001/kick-current-listeners/");
                 Send(CommandPort, "BLACKOUT_DISABLE");
                 Expect(Api, "PUT /api/streams/1001/update/ {\"blackout\":false}");
+                ServiceSettings.Default.command_allowed_ip = "192.0.2.1";
+                Send(CommandPort, "BLACKOUT_ENABLE");
+                Expect(Log, "COMMAND ignored from 127.0.0.1");
+                Assert.Single(Api().Split('\n'), line => line.Contains("{\"blackout\":true}"));
             });
         }
 

@@ -233,7 +233,16 @@ namespace GarvoRo
                             }
                             else if (type.Contains("command"))
                             {
-                                AppendLog(string.Format("Received COMMAND on port: {0}", port));                                await ProcessCommandAsync(receivedString);
+                                AppendLog(string.Format("Received COMMAND on port: {0}", port));
+                                // Commands change the live stream, so only the host named by command_allowed_ip may send them.
+                                if (remoteEndPoint.Address.ToString() == Properties.Settings.Default.command_allowed_ip)
+                                {
+                                    await ProcessCommandAsync(receivedString);
+                                }
+                                else
+                                {
+                                    AppendLog("COMMAND ignored from " + remoteEndPoint.Address + ": not command_allowed_ip.");
+                                }
                             }
                         }
                     }

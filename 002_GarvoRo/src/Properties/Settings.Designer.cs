@@ -156,5 +156,17 @@ namespace GarvoRo.Properties {
                 this["public_ip_url"] = value;
             }
         }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("127.0.0.1")]
+        public string command_allowed_ip {
+            get {
+                return ((string)(this["command_allowed_ip"]));
+            }
+            set {
+                this["command_allowed_ip"] = value;
+            }
+        }
     }
 }
