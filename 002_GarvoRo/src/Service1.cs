@@ -307,8 +307,7 @@ namespace GarvoRo
 
         private static async Task ProcessCommandAsync(string receiveString)
         {
-            string command = receiveString.ToString();
-            switch (command)
+            switch (receiveString)
             {
                 case "GEOBLOCKING_ENABLE":
                     AppendLog("GEOBLOCKING_ENABLE command received.");
@@ -365,7 +364,7 @@ namespace GarvoRo
                     break;
                 default:
                     AppendLog("Unrecognized command received...");
-                    AppendLog("COMMAND: " + receiveString.ToString());
+                    AppendLog("COMMAND: " + receiveString);
                     break;
             }          
         }
@@ -380,8 +379,7 @@ namespace GarvoRo
                 string authInfo = Convert.ToBase64String(Encoding.ASCII.GetBytes(username + ":" + password));
                 wb.Headers[HttpRequestHeader.Authorization] = "Basic " + authInfo;
                 wb.Headers[HttpRequestHeader.ContentType] = "application/json";
-                var response = wb.UploadData(Url, "PUT", Encoding.UTF8.GetBytes(jsonData));
-                string responseString = Encoding.UTF8.GetString(response);
+                wb.UploadData(Url, "PUT", Encoding.UTF8.GetBytes(jsonData));
             }
         }
 
@@ -390,10 +388,8 @@ namespace GarvoRo
             using (HttpClient client = new HttpClient())
             {
                 string url = Properties.Settings.Default.cmd_base_url + urlAppend + "/";
-                string id = PAUid;
-                string pw = PAUpass;
 
-                var byteArray = Encoding.ASCII.GetBytes(id + ":" + pw);
+                var byteArray = Encoding.ASCII.GetBytes(PAUid + ":" + PAUpass);
                 client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Basic", Convert.ToBase64String(byteArray));
 
                 try
@@ -413,15 +409,13 @@ namespace GarvoRo
         private static void KickListeners()
         {
             string url = Properties.Settings.Default.cmd_base_url + "streams/" + streamID + "/kick-current-listeners/";
-            string id = PAUid;
-            string pw = PAUpass;
 
             if (Properties.Settings.Default.debugging) { AppendLog(url); }
 
             HttpWebRequest request = (HttpWebRequest)WebRequest.Create(url);
 
             request.Method = "GET";
-            string authInfo = Convert.ToBase64String(Encoding.ASCII.GetBytes(id + ":" + pw));
+            string authInfo = Convert.ToBase64String(Encoding.ASCII.GetBytes(PAUid + ":" + PAUpass));
             request.Headers[HttpRequestHeader.Authorization] = "Basic " + authInfo;
 
             using (HttpWebResponse response = (HttpWebResponse)request.GetResponse())
@@ -434,24 +428,24 @@ namespace GarvoRo
 
         private static void ProcessMetadata(string receivedPayload)
         {
-            if (Properties.Settings.Default.debugging) { AppendLog(receivedPayload.ToString()); }
+            if (Properties.Settings.Default.debugging) { AppendLog(receivedPayload); }
 
             string formatType = Properties.Settings.Default.metadata_format.ToUpper();
 
             switch (formatType)
             {
                 case "STRING":
-                    string[] payload = receivedPayload.ToString().Split('|');
+                    string[] payload = receivedPayload.Split('|');
                     if (Properties.Settings.Default.debugging)
                     {
                         foreach(string pl in payload)
                         {
-                            AppendLog(pl.ToString());
+                            AppendLog(pl);
                         }
                     }
                     
                     MetadataRecord mdp1 = new MetadataRecord(
-                        Properties.Settings.Default.stream_id.ToString(),// streamID
+                        Properties.Settings.Default.stream_id,// streamID
                         payload[0].ToUpper(), // tracktype
                         payload.Length > 1 ? payload[1] : string.Empty, // start
                         payload.Length > 2 ? payload[2] : string.Empty, // title
@@ -493,7 +487,7 @@ namespace GarvoRo
                             string album = playNode.SelectSingleNode("ALBUM")?.InnerText;
 
                             MetadataRecord mdp2 = new MetadataRecord(
-                                Properties.Settings.Default.stream_id.ToString(), // streamID
+                                Properties.Settings.Default.stream_id, // streamID
                                 group?.ToUpper() ?? string.Empty, // tracktype
                                 cutid ?? string.Empty, // start
                                 title ?? string.Empty, //title
@@ -548,7 +542,7 @@ namespace GarvoRo
                         string startTime = entryNode.Attributes["StartTime"]?.Value;
 
                         MetadataRecord mdp3 = new MetadataRecord(
-                            Properties.Settings.Default.stream_id.ToString(), // streamID
+                            Properties.Settings.Default.stream_id, // streamID
                             category?.ToUpper() ?? string.Empty, // tracktype
                             id ?? string.Empty, // start
                             title ?? string.Empty, //title
@@ -597,21 +591,19 @@ namespace GarvoRo
             if(Properties.Settings.Default.duration_format.ToUpper() == "MS")
             {
                 //NOT MODIFIED DURATION REPORTED (EXPECT MS)
-                string rtn = duration;
-                return rtn;
+                return duration;
             }
             else
             {
                 //MODIFIED FORMAT REPORTED
-                TimeSpan timeSpan = TimeSpan.ParseExact(duration, Properties.Settings.Default.duration_format.ToString(), null);
+                TimeSpan timeSpan = TimeSpan.ParseExact(duration, Properties.Settings.Default.duration_format, null);
                 double totalMilliseconds = timeSpan.TotalMilliseconds;
                 if (Properties.Settings.Default.debugging)
                 {
-                    AppendLog("Input: "+Properties.Settings.Default.duration_format.ToString());
+                    AppendLog("Input: "+Properties.Settings.Default.duration_format);
                     AppendLog(totalMilliseconds.ToString());
                 }
-                string rtn = totalMilliseconds.ToString();
-                return rtn;
+                return totalMilliseconds.ToString();
             }
             
         }
@@ -621,7 +613,7 @@ namespace GarvoRo
             using (WebClient wb = new WebClient())
             {
                 string jsonData = JsonConvert.SerializeObject(data);
-                AppendLog("Transmitted JSON: " + jsonData.ToString());
+                AppendLog("Transmitted JSON: " + jsonData);
                 string authInfo = Convert.ToBase64String(Encoding.ASCII.GetBytes(username + ":" + password));
                 wb.Headers[HttpRequestHeader.Authorization] = "Basic " + authInfo;
                 wb.Headers[HttpRequestHeader.ContentType] = "application/json";
