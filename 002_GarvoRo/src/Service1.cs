@@ -444,7 +444,7 @@ namespace GarvoRo
                         }
                     }
                     
-                    MetadataRecord mdp1 = new MetadataRecord(
+                    MetadataRecord stringRecord = new MetadataRecord(
                         Properties.Settings.Default.stream_id,// streamID
                         payload[0].ToUpper(), // tracktype
                         payload.Length > 1 ? payload[1] : string.Empty, // start
@@ -456,9 +456,9 @@ namespace GarvoRo
 
                     try
                     {
-                        AppendLog("Submitting Unformatted Payload: " + mdp1);
+                        AppendLog("Submitting Unformatted Payload: " + stringRecord);
 
-                        var responseContent = SendMetadata(Properties.Settings.Default.meta_base_url, mdp1, PAUid, PAUpass);
+                        var responseContent = SendMetadata(Properties.Settings.Default.meta_base_url, stringRecord, PAUid, PAUpass);
                         AppendLog("GallaTia Server Response: " + responseContent);
                     }
                     catch (WebException ex)
@@ -468,15 +468,15 @@ namespace GarvoRo
                     break;
 
                 case "ENCO_XML":
-                    XmlDocument xmlDoc2 = new XmlDocument();
-                    xmlDoc2.XmlResolver = null;
-                    xmlDoc2.LoadXml(receivedPayload);
+                    XmlDocument encoXml = new XmlDocument();
+                    encoXml.XmlResolver = null;
+                    encoXml.LoadXml(receivedPayload);
 
-                    var playNodes = xmlDoc2.SelectSingleNode("/PLAYBACKSTATE");
-                    if (playNodes != null)
+                    var playbackState = encoXml.SelectSingleNode("/PLAYBACKSTATE");
+                    if (playbackState != null)
                     {
                         // Loop through each PLAY element
-                        foreach (XmlNode playNode in playNodes.SelectNodes("PLAY"))
+                        foreach (XmlNode playNode in playbackState.SelectNodes("PLAY"))
                         {
                             string index = playNode.Attributes["INDEX"]?.Value;
                             string cutid = playNode.SelectSingleNode("CUTID")?.InnerText;
@@ -486,7 +486,7 @@ namespace GarvoRo
                             string artist = playNode.SelectSingleNode("ARTIST")?.InnerText;
                             string album = playNode.SelectSingleNode("ALBUM")?.InnerText;
 
-                            MetadataRecord mdp2 = new MetadataRecord(
+                            MetadataRecord encoRecord = new MetadataRecord(
                                 Properties.Settings.Default.stream_id, // streamID
                                 group?.ToUpper() ?? string.Empty, // tracktype
                                 cutid ?? string.Empty, // start
@@ -498,9 +498,9 @@ namespace GarvoRo
 
                             try
                             {
-                                AppendLog("Submitting Unformatted Payload: " + mdp2);
+                                AppendLog("Submitting Unformatted Payload: " + encoRecord);
 
-                                var responseContent = SendMetadata(Properties.Settings.Default.meta_base_url, mdp2, PAUid, PAUpass);
+                                var responseContent = SendMetadata(Properties.Settings.Default.meta_base_url, encoRecord, PAUid, PAUpass);
                                 AppendLog("GallaTia Server Response: " + responseContent);
                             }
                             catch (WebException ex)
@@ -515,10 +515,10 @@ namespace GarvoRo
                     }
                     break;
                 case "OMT_XML":
-                    XmlDocument xmlDoc4 = new XmlDocument();
-                    xmlDoc4.XmlResolver = null;
-                    xmlDoc4.LoadXml(receivedPayload);
-                    var entryNode = xmlDoc4.SelectSingleNode("/PlayList/Entry");
+                    XmlDocument omtXml = new XmlDocument();
+                    omtXml.XmlResolver = null;
+                    omtXml.LoadXml(receivedPayload);
+                    var entryNode = omtXml.SelectSingleNode("/PlayList/Entry");
 
                     if (entryNode != null)
                     {
@@ -541,7 +541,7 @@ namespace GarvoRo
                         string duration = entryNode.Attributes["Duration"]?.Value;
                         string startTime = entryNode.Attributes["StartTime"]?.Value;
 
-                        MetadataRecord mdp3 = new MetadataRecord(
+                        MetadataRecord omtRecord = new MetadataRecord(
                             Properties.Settings.Default.stream_id, // streamID
                             category?.ToUpper() ?? string.Empty, // tracktype
                             id ?? string.Empty, // start
@@ -553,9 +553,9 @@ namespace GarvoRo
 
                         try
                         {
-                            AppendLog("Submitting Unformatted Payload: " + mdp3);
+                            AppendLog("Submitting Unformatted Payload: " + omtRecord);
 
-                            var responseContent = SendMetadata(Properties.Settings.Default.meta_base_url, mdp3, PAUid, PAUpass);
+                            var responseContent = SendMetadata(Properties.Settings.Default.meta_base_url, omtRecord, PAUid, PAUpass);
                             AppendLog("GallaTia Server Response: " + responseContent);
                         }
                         catch (WebException ex)
